@@ -36,6 +36,10 @@ namespace PlayWithFriends
 		public const string ShotSound = @"shot.wav";
 		public static readonly ImageAttributes TransparentAttributes = new ImageAttributes();
 
+		//aliens, in the order the levels pick them by index
+		public static readonly string[] AlienImageFilenames = {@"alien0.png", @"alien1.png", @"alien2.png"};
+		public const string BossImageFilename = @"boss.png";
+
 
 
 		/// <summary>
