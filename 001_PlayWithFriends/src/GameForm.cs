@@ -17,7 +17,7 @@ namespace PlayWithFriends
 		public MissileSprite Missile;
 		public ArrayList Levels = new ArrayList();
 		public GameLevel CurrentLevel;
-		public int LevelNo;
+		private int levelNo;
 		public int Score;
 		public int ShipSpeed = 3;
 		public Timer GameTimer = new Timer();
@@ -99,8 +99,8 @@ namespace PlayWithFriends
 		/// </summary>
 		void startLevel(int inLevelNo)
 		{
-			LevelNo = inLevelNo % Levels.Count;
-			CurrentLevel = Levels[LevelNo] as GameLevel;
+			levelNo = inLevelNo % Levels.Count;
+			CurrentLevel = Levels[levelNo] as GameLevel;
 			CurrentLevel.ResetLevel();
 			GamePlayField.Clear();
 			GamePlayField.GameSpriteLists.Clear();
@@ -131,7 +131,7 @@ namespace PlayWithFriends
 			}
 			if (CurrentLevel.LevelComplete())
 			{
-				startLevel(LevelNo + 1);
+				startLevel(levelNo + 1);
 			}
 			Text = "Score " + Score;
 			if (Ship.State == ShipSpriteStates.invisible)
