@@ -1,5 +1,8 @@
+using System;
 using System.Collections;
+using System.Diagnostics;
 using System.Drawing;
+using System.Threading;
 using PlayWithFriends;
 using Xunit;
 
@@ -278,6 +281,19 @@ namespace Games.Tests
 			field.UpdateGame();
 			Assert.Equal(320, field.YOffset);
 			Assert.Equal(320, field.SourceRectangle.Y);
+		}
+
+		[Fact]
+		public void OneSoundPlayedManyTimesAtOnceLeavesNoThreadPlaying()
+		{
+			for (int play = 0; play < 1000; play++)
+			{
+				Silent.Play();
+			}
+			// A sound that never ends keeps its thread spinning, and the test host's cores busy.
+			TimeSpan used = Process.GetCurrentProcess().TotalProcessorTime;
+			Thread.Sleep(1000);
+			Assert.True(Process.GetCurrentProcess().TotalProcessorTime - used < TimeSpan.FromMilliseconds(500));
 		}
 	}
 }

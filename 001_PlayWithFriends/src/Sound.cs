@@ -1,3 +1,4 @@
+using System.IO;
 using System.Media;
 
 namespace PlayWithFriends
@@ -8,17 +9,22 @@ namespace PlayWithFriends
 	/// </summary>
 	public class Sound
 	{
-		private SoundPlayer player;
+		private byte[] wave;
 
+		/// <summary>
+		/// Mono's SoundPlayer keeps one audio device, which two plays of one player at once break,
+		/// so each play gets a player of its own over the loaded wave.
+		/// </summary>
 		public void Play()
 		{
-			player.Play();
+			new SoundPlayer(new MemoryStream(wave)).Play();
 		}
 
 		public Sound(string inFilename)
 		{
-			player = new SoundPlayer(typeof(Sound).Assembly.GetManifestResourceStream(Settings.SoundResourceLoc + inFilename));
-			player.Load();
+			MemoryStream stream = new MemoryStream();
+			typeof(Sound).Assembly.GetManifestResourceStream(Settings.SoundResourceLoc + inFilename).CopyTo(stream);
+			wave = stream.ToArray();
 		}
 	}
 }
