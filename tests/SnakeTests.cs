@@ -174,6 +174,37 @@ namespace Games.Tests
 		}
 
 		[Fact]
+		public void ClosingTheFormDuringAGameEndsTheGameLoop()
+		{
+			using (SnakeForm form = new SnakeForm())
+			{
+				form.Show();
+				bool endedOnClose = true;
+				int ticks = 0;
+				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+				timer.Interval = 200;
+				timer.Tick += delegate
+				{
+					if (++ticks == 1)
+					{
+						form.Close();
+						return;
+					}
+					// Still running after the close: the loop is ended here so that the test fails
+					// and does not hang.
+					endedOnClose = false;
+					Set(form, "gameActive", false);
+				};
+				timer.Start();
+				Call(form, "playGame");
+				timer.Stop();
+				Assert.True(endedOnClose);
+				// The close waits for the loop to end, and then the form closes.
+				Assert.True(form.IsDisposed);
+			}
+		}
+
+		[Fact]
 		public void EveryTwentyFramesTheTitleShowsTheMeanFrameTime()
 		{
 			using (SnakeForm form = new SnakeForm())

@@ -219,6 +219,25 @@ namespace Games.Tests
 			sprite.Update();
 			Assert.False(sprite.IsAlive);
 			Assert.Same(wave.ScriptItems[6], sprite.CurrentSpriteSciptStep);
+
+			// Sprites that share a move-to step from different places each reach its destination.
+			wave.ScriptItems.Clear();
+			wave.ScriptItems.Add(new SpriteScriptStepMoveTo(100, 40, 4));
+			ScriptedSprite other = wave.Sprites[1] as ScriptedSprite;
+			other.ResetSpriteScriptStep = sprite.ResetSpriteScriptStep = wave.ScriptItems[0] as SpriteScriptStep;
+			other.ResetSpritePositionX = 50;
+			wave.ResetWave();
+			foreach (ScriptedSprite s in wave.Sprites)
+			{
+				s.Visible = true;
+			}
+			for (int frame = 0; frame < 4; frame++)
+			{
+				sprite.Update();
+				other.Update();
+			}
+			Assert.Equal(new Point(100, 40), new Point(sprite.X, sprite.Y));
+			Assert.Equal(new Point(100, 40), new Point(other.X, other.Y));
 		}
 
 		[Fact]
@@ -246,6 +265,23 @@ namespace Games.Tests
 			first.Update();
 			Assert.Equal(198, first.X);
 			Assert.Equal(2, first.Y);
+		}
+
+		[Fact]
+		public void AMobLeftAloneChasesTheShipTogetherThenLeavesAndItsWaveEnds()
+		{
+			ScriptedSprite.ship = new ShipSprite(Sheet(16, 3), Sheet(16, 1), Silent, Silent, Screen);
+			AttackWave wave = AttackWave.AntiClockSquareDanceMobAttack(4, 10, 20, Sheet(24, 2), Sheet(16, 1), Silent, Silent, Screen);
+			// The sprites still part way through a move when the first reaches the sync step
+			// start the chase afresh, so every chase ends.
+			for (int frame = 0; frame < 1000 && !wave.WaveDestroyed(); frame++)
+			{
+				foreach (ScriptedSprite sprite in wave.Sprites)
+				{
+					sprite.Update();
+				}
+			}
+			Assert.True(wave.WaveDestroyed());
 		}
 
 		[Fact]

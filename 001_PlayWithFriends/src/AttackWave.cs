@@ -273,6 +273,7 @@ namespace PlayWithFriends
 			attackWave.ScriptItems.Add(new SpriteScriptStepChase (3, 20));
 			attackWave.ScriptItems.Add(new SpriteScriptStepChase (4, 30));
 			attackWave.ScriptItems.Add(new SpriteScriptStepMove(-2 *  Xf, -2 * Yf, 50));
+			attackWave.ScriptItems.Add(new SppriteScriptStepStop() );
 			
 			attackWave.ResetWave();
 			return attackWave;

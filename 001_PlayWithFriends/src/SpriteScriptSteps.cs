@@ -105,6 +105,7 @@ namespace PlayWithFriends
 			foreach(ScriptedSprite s in sprite.CurrentAttackWave.Sprites)
 			{
 				s.CurrentSpriteSciptStep = sprite.CurrentSpriteSciptStep;
+				s.Counter = 0;
 			}
 		}
 	}
@@ -239,12 +240,13 @@ namespace PlayWithFriends
 				{
 					sprite.Xfloat = sprite.X;
 					sprite.Yfloat = sprite.Y;
-					// Step size is found once from the start point. For example from 0 to 100 in 4
-					// steps is 25 per frame. A stepLimit of 0 never reaches this line, because
-					// Counter already equals the limit.
-					xchange = (xdest - sprite.Xfloat)/stepLimit;
-					ychange = (ydest - sprite.Yfloat)/stepLimit; 
 				}
+				// The step is shared by the whole wave, so the step size is found each frame from
+				// this sprite's own position and the steps it has left. For example from 0 to 100
+				// in 4 steps is 25 per frame. A stepLimit of 0 never reaches this line, because
+				// Counter already equals the limit.
+				xchange = (xdest - sprite.Xfloat)/(stepLimit - sprite.Counter);
+				ychange = (ydest - sprite.Yfloat)/(stepLimit - sprite.Counter);
 				sprite.Xfloat+=xchange;
 				sprite.Yfloat+=ychange;
 				sprite.X = (int)sprite.Xfloat;

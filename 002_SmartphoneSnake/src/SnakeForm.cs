@@ -17,6 +17,7 @@ namespace SmartphoneSnake
 
         bool gameActive = false;
         bool gamePaused = false;
+        bool closeRequested = false;
         int readingCount = 0;
         int sampleSize = 20; // timer reading is averaged over 20 frames
 
@@ -351,7 +352,8 @@ namespace SmartphoneSnake
                 {
                     eraseGameScreen();
                     updateGame();                 // Update the game world
-                    drawGameScreen();             // Draw the game world
+                    if ( gameActive )             // Game over leaves the screen cleared
+                        drawGameScreen();             // Draw the game world
                 }
 
                 showTimer();
@@ -367,6 +369,10 @@ namespace SmartphoneSnake
                 Invalidate();
 
             } // END while ( gameActive )
+
+            // A close asked for during the game is carried out now that the loop has ended.
+            if ( closeRequested )
+                Close();
   
         } // END playGame
 
@@ -408,6 +414,23 @@ namespace SmartphoneSnake
             base.OnActivated ( e );
 
             resumeGame ();
+        }
+
+        /// <summary>
+        /// A close during a game ends the game loop first, and playGame closes the form once the
+        /// loop has stopped: under Mono a close taken inside the loop's DoEvents leaves the
+        /// message loop running after the form has gone.
+        /// </summary>
+        protected override void OnClosing ( CancelEventArgs e )
+        {
+            base.OnClosing ( e );
+
+            if ( gameActive )
+            {
+                e.Cancel = true;
+                gameActive = false;
+                closeRequested = true;
+            }
         }
 
         protected override void OnPaintBackground ( PaintEventArgs e )
