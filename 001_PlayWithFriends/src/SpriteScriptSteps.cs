@@ -209,9 +209,6 @@ namespace PlayWithFriends
 	}
 	public class SpriteScriptStepMoveTo : SpriteScriptStep
 	{
-		private float xchange;
-		private float ychange;
-		
 		float xdest;
 		float ydest;
 		private int stepLimit;
@@ -245,8 +242,8 @@ namespace PlayWithFriends
 				// this sprite's own position and the steps it has left. For example from 0 to 100
 				// in 4 steps is 25 per frame. A stepLimit of 0 never reaches this line, because
 				// Counter already equals the limit.
-				xchange = (xdest - sprite.Xfloat)/(stepLimit - sprite.Counter);
-				ychange = (ydest - sprite.Yfloat)/(stepLimit - sprite.Counter);
+				float xchange = (xdest - sprite.Xfloat)/(stepLimit - sprite.Counter);
+				float ychange = (ydest - sprite.Yfloat)/(stepLimit - sprite.Counter);
 				sprite.Xfloat+=xchange;
 				sprite.Yfloat+=ychange;
 				sprite.X = (int)sprite.Xfloat;
