@@ -91,8 +91,7 @@ namespace SmartphoneSnake
             {
                 for ( int i = 0; i < currentSnakeLength; i++ )
                 {
-                    SnakeSegment segment = ( SnakeSegment ) wholeSnake[i];
-                    g.FillRectangle ( backgroundBrush, segment.Rect );
+                    g.FillRectangle ( backgroundBrush, wholeSnake[i].Rect );
                 }
             }
 
@@ -100,7 +99,7 @@ namespace SmartphoneSnake
             {
                 for ( int i = 0; i < currentSnakeLength; i++ )
                 {
-                    ( ( SnakeSegment ) wholeSnake[i] ).Draw ( g );
+                    wholeSnake[i].Draw ( g );
                 }
             }
 
@@ -141,13 +140,13 @@ namespace SmartphoneSnake
                 X += xSpeed;
                 Y += ySpeed;
 
-                head = ( SnakeSegment ) wholeSnake[0];  // The head is always wholeSnake[0] from array
+                head = wholeSnake[0];  // The head is always wholeSnake[0] from array
 
                 // Walks from tail to neck so each segment copies its neighbour's old position
                 // before that neighbour is overwritten.
                 for ( i = currentSnakeLength - 1; i > 0; i-- )
                 {
-                    SnakeSegment snakePart = ( SnakeSegment ) wholeSnake[i];
+                    SnakeSegment snakePart = wholeSnake[i];
 
                     // Head.Rect still holds the last drawn position, so the test uses the previous
                     // frame's rectangles.
@@ -173,7 +172,7 @@ namespace SmartphoneSnake
                             return false;
                     }
 
-                    SnakeSegment reassignPart = ( SnakeSegment ) wholeSnake[i - 1];
+                    SnakeSegment reassignPart = wholeSnake[i - 1];
 
                     snakePart.X = reassignPart.X;
                     snakePart.Y = reassignPart.Y;
