@@ -174,7 +174,7 @@ namespace Games.Tests
 				Tick(form, 1);
 				Key(form, "OnKeyDown", Keys.Enter);
 				Tick(form, 1);
-				form.Ship.HitHasKilled(3);
+				form.Ship.HitHasKilled(form.Ship.HitLimit);
 				Tick(form, AnimatedBitmap.FramesPerRow);
 				Assert.Equal(ShipSpriteStates.invisible, form.Ship.State);
 				Assert.False(form.GameTimer.Enabled);
